@@ -37,18 +37,20 @@ public class Szene {
 
 	static T Mit<T>(GameObject g) where T : Component, new() { return g.AddComponent<T>(); }
 
-	/// <summary>A square loop of road pieces from -20 to 20, crossed in the middle by two roads.</summary>
+	/// <summary>A square loop of road pieces from -20 to 20 with cut corners, crossed in the middle by two roads.</summary>
 	static void Strassen() {
 		Transform strassen = new GameObject("Strassen").transform;
-		for (int k = -20; k < 20; k += 2) {
+		for (int k = -18; k <= 18; k += 2) {
 			Strasse(strassen, -20, k, 0);
 			Strasse(strassen, k, 20, 90);
 			Strasse(strassen, 20, -k, 180);
 			Strasse(strassen, -k, -20, 270);
-			if (k > -20) {
-				Strasse(strassen, 0, k, 0);
-				if (k != 0) { Strasse(strassen, k, 0, 90); }
-			}
+			Strasse(strassen, 0, k, 0);
+			if (k != 0) { Strasse(strassen, k, 0, 90); }
+		}
+		for (int r = 0; r < 4; r++) {
+			Vector3 ecke = Quaternion.Euler(0, 90 * r, 0) * new Vector3(-19, 0, 19);
+			Strasse(strassen, ecke.x, ecke.z, 45 + 90 * r);
 		}
 	}
 
