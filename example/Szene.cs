@@ -64,7 +64,8 @@ public class Szene {
 		GameObject g = Obj(name, null, x, 0, z);
 		g.transform.rotation = Quaternion.Euler(0, richtung, 0);
 		g.layer = Layers.Car;
-		Box(g, new Vector3(1, 0.5f, 2), new Vector3(0, 0.4f, 0));
+		// The chassis: low enough that the wheel rays still reach the ground when a car stands on it.
+		Box(g, new Vector3(1, 0.06f, 2), new Vector3(0, 0.15f, 0));
 		Mit<Rigidbody>(g);
 		AutoController ac = Mit<AutoController>(g);
 		ac.id = id;
