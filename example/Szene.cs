@@ -37,20 +37,22 @@ public class Szene {
 
 	static T Mit<T>(GameObject g) where T : Component, new() { return g.AddComponent<T>(); }
 
-	/// <summary>A square loop of road pieces from -20 to 20 with cut corners, crossed in the middle by two roads.</summary>
+	/// <summary>
+	/// Two squares of road pieces, from -20 to 0 and from 0 to 20, that meet at a crossing in the
+	/// middle: a loop in the form of an eight, with cut corners.
+	/// </summary>
 	static void Strassen() {
 		Transform strassen = new GameObject("Strassen").transform;
-		for (int k = -18; k <= 18; k += 2) {
-			Strasse(strassen, -20, k, 0);
-			Strasse(strassen, k, 20, 90);
-			Strasse(strassen, 20, -k, 180);
-			Strasse(strassen, -k, -20, 270);
-			Strasse(strassen, 0, k, 0);
-			if (k != 0) { Strasse(strassen, k, 0, 90); }
-		}
-		for (int r = 0; r < 4; r++) {
-			Vector3 ecke = Quaternion.Euler(0, 90 * r, 0) * new Vector3(-19, 0, 19);
-			Strasse(strassen, ecke.x, ecke.z, 45 + 90 * r);
+		for (int q = -1; q <= 1; q += 2) {
+			for (int k = 2; k <= 18; k += 2) {
+				Strasse(strassen, q * k, 0, 90);
+				Strasse(strassen, 0, q * k, 0);
+				Strasse(strassen, q * k, q * 20, 90);
+				Strasse(strassen, q * 20, q * k, 0);
+			}
+			Strasse(strassen, q * 19, q * 19, 135);
+			Strasse(strassen, q * 19, q, 45);
+			Strasse(strassen, q, q * 19, 45);
 		}
 	}
 
@@ -103,8 +105,9 @@ public class Szene {
 		Szene s = new Szene();
 		Box(new GameObject("Boden"), new Vector3(200, 1, 200), new Vector3(0, -0.5f, 0));
 		Strassen();
-		Camera kamera = Mit<Camera>(Obj("Kamera", null, 0, 50, 0));
-		kamera.transform.rotation = Quaternion.Euler(90, 0, 0);
+		// The main camera looks north over the map from the south, tilted down by 45 degrees.
+		Camera kamera = Mit<Camera>(Obj("Kamera", null, 0, 40, -40));
+		kamera.transform.rotation = Quaternion.Euler(45, 0, 0);
 		kamera.orthographicSize = 30;
 
 		// The GUI stands far above the world, so that no ray of the cars reaches it.
@@ -177,6 +180,8 @@ public class Szene {
 		Szene s = Basis();
 		AutoController k = s.kreuzer = Auto("Kreuzer", 1, 20, 10, 180);
 		k.autoCruise = true;
+		// Slow enough to drive calmly for the four seconds after which it may pick a new direction.
+		k.fore.limit = new Vector2(-2, 2.5f);
 		s.game.autos = new[] { s.spieler, k };
 		GameObject mauer = Obj("Mauer", null, -26, 1, 0);
 		mauer.layer = Layers.Structure;
@@ -228,7 +233,7 @@ public class Szene {
 		MadLevel.currentLevelName = uphill ? "Bergrennen" : "Rennen";
 		Transform wege = new GameObject("Wegpunkte").transform;
 		// The lap ends where it starts: the last point repeats the first.
-		float[] xz = { -20, -14, -20, 0, -20, 20, 0, 20, 20, 20, 20, 0, 20, -20, 0, -20, -20, -20, -20, -14, -20, -14 };
+		float[] xz = { -20, -14, -20, 0, 0, 0, 20, 0, 20, 20, 0, 20, 0, 0, 0, -20, -20, -20, -20, -14, -20, -14 };
 		GameObject[] way = Enumerable.Range(0, xz.Length / 2).Select(i => Obj("W" + i, wege, xz[2 * i], 0, xz[2 * i + 1])).ToArray();
 		GameObject[] autos = { s.spieler.gameObject, Obj("Gegner1", null, -21.5f, 0, -18), Obj("Gegner2", null, -18.5f, 0, -18), Obj("Gegner3", null, -20, 0, -20) };
 		float[] speeds = { 0, 4, 5, 5.5f };

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The road map: a grid of square fields over the road pieces; each field lists the pieces that
-/// stand in it.
+/// stand in it and in the fields around it, so that a point near a road finds it.
 /// </summary>
 public class StrassenKarte {
 	public float feldGroesse;
@@ -19,9 +19,9 @@ public class StrassenKarte {
 			min = new Vector3(Mathf.Min(min.x, p.x), 0, Mathf.Min(min.z, p.z));
 			max = new Vector3(Mathf.Max(max.x, p.x), 0, Mathf.Max(max.z, p.z));
 		}
-		// Half a field of margin, so that pieces on the edge stand inside the map.
-		ursprung = min - new Vector3(groesse, 0, groesse) * 0.5f;
-		felder   = new KartenFeld[Mathf.Max(0, index(max.x, ursprung.x) + 1), Mathf.Max(0, index(max.z, ursprung.z) + 1)];
+		// A field and a half of margin: the fields around the outer pieces belong to the map.
+		ursprung = min - new Vector3(groesse, 0, groesse) * 1.5f;
+		felder   = new KartenFeld[Mathf.Max(0, index(max.x, ursprung.x) + 2), Mathf.Max(0, index(max.z, ursprung.z) + 2)];
 		for(int x=0;x<felder.GetLength(0);x++){
 			for(int z=0;z<felder.GetLength(1);z++){
 				felder[x,z] = new KartenFeld();
@@ -29,7 +29,11 @@ public class StrassenKarte {
 		}
 		for(int i=0;i<strassen.childCount;i++){
 			Transform t = strassen.GetChild(i);
-			findeFeldAt(t.position).strassen.Add(t.gameObject);
+			for(int dx=-1;dx<=1;dx++){
+				for(int dz=-1;dz<=1;dz++){
+					findeFeldAt(t.position + new Vector3(dx, 0, dz) * groesse).strassen.Add(t.gameObject);
+				}
+			}
 		}
 	}
 
