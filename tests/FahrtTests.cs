@@ -7,6 +7,7 @@ using Xunit;
 
 static class Hilfe {
 	public static Szene Start(Szene s) {
+		Application.loadedLevelName = null;
 		s.Frames(1);
 		return s;
 	}
