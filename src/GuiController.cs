@@ -317,14 +317,15 @@ public class GuiMessager {
 	static float timeStart;
 	static float timeStart2;
 	static float timeDelta;
+	static float timeDelta2;
 	static bool eventShow;
 	static bool eventHide = true;
 	static bool eventHide2;
 	static bool timerEnabled;
+	static bool timerEnabled2;
 
 	public static void setText (float Duration, string Text) {
 		text = Text;
-		// Both lines share one duration, so the latest call sets the timeout for either.
 		timeDelta = Duration;
 		timeStart = Time.time;
 		timerEnabled = true;
@@ -335,9 +336,9 @@ public class GuiMessager {
 
 	public static void setText2 (float Duration, string Text) {
 		text2 = Text;
-		timeDelta = Duration;
+		timeDelta2 = Duration;
 		timeStart2 = Time.time;
-		timerEnabled = true;
+		timerEnabled2 = true;
 		eventShow = true;
 	}
 
@@ -358,17 +359,17 @@ public class GuiMessager {
 			tmesh2.text = string.Empty; 
 		}
 
-		if (timerEnabled) {
-			if (Time.time - timeStart >= timeDelta) { 
-				timerEnabled = false;
-				eventHide = true;
-			}
-			if (Time.time - timeStart2 >= timeDelta) { 
-				// One shared timer flag: whichever line expires first stops expiry checks for the
-				// other until setText is called again.
-				timerEnabled = false;
-				eventHide2 = true;
-			}
+		// Each line has its own duration and timer; an expired line's text is dropped, so that a
+		// later show event of the other line leaves it cleared.
+		if (timerEnabled && Time.time - timeStart >= timeDelta) { 
+			timerEnabled = false;
+			eventHide = true;
+			text = string.Empty;
+		}
+		if (timerEnabled2 && Time.time - timeStart2 >= timeDelta2) { 
+			timerEnabled2 = false;
+			eventHide2 = true;
+			text2 = string.Empty;
 		}
 	}
 }
