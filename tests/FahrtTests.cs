@@ -138,6 +138,10 @@ public class FahrtTests {
 		Szene s = Hilfe.Fahrt();
 		AutoController p = s.spieler;
 		Assert.Equal(new Vector3(0, -0.2f, 0).ToString("F3"), p.GetComponent<Rigidbody>().centerOfMass.ToString("F3"));
+		// Each car's target has a colour of its own; the prefab keeps its own.
+		Assert.Equal(new Color(1, 0, 0).ToString(), p.ziel.marke.GetComponentsInChildren<MeshRenderer>()[1].material.color.ToString());
+		Assert.Equal(new Color(0, 0, 1).ToString(), s.kreuzer.ziel.marke.GetComponentsInChildren<MeshRenderer>()[0].material.color.ToString());
+		Assert.Equal(new Color(1, 1, 1).ToString(), s.game.zielPrefab.GetComponentsInChildren<MeshRenderer>()[0].sharedMaterial.color.ToString());
 
 		s.Frames(1, "IconN");
 		Assert.False(p.imagetodelet.activeSelf);
