@@ -35,8 +35,6 @@ public class Szene {
 		return b;
 	}
 
-	static T Mit<T>(GameObject g) where T : Component, new() { return g.AddComponent<T>(); }
-
 	/// <summary>
 	/// Two squares of road pieces, from -20 to 0 and from 0 to 20, that meet at a crossing in the
 	/// middle: a loop in the form of an eight, with cut corners.
@@ -68,8 +66,8 @@ public class Szene {
 		g.layer = Layers.Car;
 		// The chassis: low enough that the wheel rays still reach the ground when a car stands on it.
 		Box(g, new Vector3(1, 0.06f, 2), new Vector3(0, 0.15f, 0));
-		Mit<Rigidbody>(g);
-		AutoController ac = Mit<AutoController>(g);
+		g.AddComponent<Rigidbody>();
+		AutoController ac = g.AddComponent<AutoController>();
 		ac.id = id;
 		ac.headLights = true;
 		ac.fore.limit = new Vector2(-2, 6);
@@ -83,10 +81,10 @@ public class Szene {
 		ac.centerMass.scale = Vector3.one;
 		ac.centerMass.shift = new Vector3(0, -0.2f, 0);
 		ac.direction.canChange = true;
-		Mit<Light>(Obj("LichtQuelle", Obj("Komplex", g.transform, 0, 0.3f, 0).transform, 0, 0.2f, 1));
+		Obj("LichtQuelle", Obj("Komplex", g.transform, 0, 0.3f, 0).transform, 0, 0.2f, 1).AddComponent<Light>();
 		Transform schatten = Obj("Schatten", g.transform, 0, 0, 0).transform;
-		Mit<SpriteRenderer>(Obj("S1", schatten, 0, 0, 0.5f));
-		Mit<SpriteRenderer>(Obj("S2", schatten, 0, 0, -0.5f));
+		Obj("S1", schatten, 0, 0, 0.5f).AddComponent<SpriteRenderer>();
+		Obj("S2", schatten, 0, 0, -0.5f).AddComponent<SpriteRenderer>();
 		ac.wheels.roll = new[] { -0.5f, 0.5f, -0.5f, 0.5f }.Select((rx, i) => Obj("Rad" + i, g.transform, rx, 0.2f, i < 2 ? 0.7f : -0.7f)).ToArray();
 		ac.wheels.turn = ac.wheels.roll.Take(2).ToArray();
 		return ac;
@@ -106,30 +104,30 @@ public class Szene {
 		Box(new GameObject("Boden"), new Vector3(200, 1, 200), new Vector3(0, -0.5f, 0));
 		Strassen();
 		// The main camera looks north over the map from the south, tilted down by 45 degrees.
-		Camera kamera = Mit<Camera>(Obj("Kamera", null, 0, 40, -40));
+		Camera kamera = Obj("Kamera", null, 0, 40, -40).AddComponent<Camera>();
 		kamera.transform.rotation = Quaternion.Euler(45, 0, 0);
 		kamera.orthographicSize = 30;
 
 		// The GUI stands far above the world, so that no ray of the cars reaches it.
 		Transform ui = Obj("GUI", null, 0, 1000, 0).transform;
-		GuiController gui = s.gui = Mit<GuiController>(ui.gameObject);
-		gui.guiCamera = Mit<Camera>(Obj("GuiKamera", ui, 0, 0, -5));
+		GuiController gui = s.gui = ui.gameObject.AddComponent<GuiController>();
+		gui.guiCamera = Obj("GuiKamera", ui, 0, 0, -5).AddComponent<Camera>();
 		Transform links = Obj("Links", ui, -6, 0, 0).transform, rechts = Obj("Rechts", ui, 6, 0, 0).transform;
 		gui.adaptItems = new[] { links.gameObject, rechts.gameObject };
-		gui.arrowLt = Mit<SpriteRenderer>(Icon("IconLt", links, -1.2f, -3.5f));
-		gui.arrowRt = Mit<SpriteRenderer>(Icon("IconRt", links, 0.2f, -3.5f));
-		gui.arrowUp = Mit<SpriteRenderer>(Icon("IconUp", rechts, 1.2f, -2.6f));
-		gui.arrowDn = Mit<SpriteRenderer>(Icon("IconDn", rechts, 1.2f, -4f));
-		gui.fillerA = Mit<SpriteRenderer>(Icon("IconA", links, -2, 3.5f));
-		gui.fillerN = Mit<SpriteRenderer>(Icon("IconN", links, -0.8f, 3.5f));
-		gui.fillerL = Mit<SpriteRenderer>(Icon("IconL", links, 0.4f, 3.5f));
-		gui.fillerR = Mit<SpriteRenderer>(Icon("IconR", rechts, -0.4f, 3.5f));
-		gui.fillerC = Mit<SpriteRenderer>(Icon("IconC", rechts, 0.8f, 3.5f));
+		gui.arrowLt = Icon("IconLt", links, -1.2f, -3.5f).AddComponent<SpriteRenderer>();
+		gui.arrowRt = Icon("IconRt", links, 0.2f, -3.5f).AddComponent<SpriteRenderer>();
+		gui.arrowUp = Icon("IconUp", rechts, 1.2f, -2.6f).AddComponent<SpriteRenderer>();
+		gui.arrowDn = Icon("IconDn", rechts, 1.2f, -4f).AddComponent<SpriteRenderer>();
+		gui.fillerA = Icon("IconA", links, -2, 3.5f).AddComponent<SpriteRenderer>();
+		gui.fillerN = Icon("IconN", links, -0.8f, 3.5f).AddComponent<SpriteRenderer>();
+		gui.fillerL = Icon("IconL", links, 0.4f, 3.5f).AddComponent<SpriteRenderer>();
+		gui.fillerR = Icon("IconR", rechts, -0.4f, 3.5f).AddComponent<SpriteRenderer>();
+		gui.fillerC = Icon("IconC", rechts, 0.8f, 3.5f).AddComponent<SpriteRenderer>();
 		Icon("IconX", rechts, 2, 3.5f);
 		// The drive area lies behind the icons, so that an icon in front of it takes the ray.
 		Icon("IconNav", ui, 0, 0, 6, 5, 0.5f);
-		gui.message = Mit<TextMesh>(Obj("Meldung", ui, 0, 2, 0));
-		gui.message2 = Mit<TextMesh>(Obj("Meldung2", ui, 0, 1.5f, 0));
+		gui.message = Obj("Meldung", ui, 0, 2, 0).AddComponent<TextMesh>();
+		gui.message2 = Obj("Meldung2", ui, 0, 1.5f, 0).AddComponent<TextMesh>();
 		gui.tachometer.needle = Obj("TachoNadel", ui, 3, -3.5f, 0);
 		// The speed scale: straight from 0 to 50, an arc of radius 1 from 50 to 70, straight again from 70.
 		GuiSpeedometer sm = gui.speedometer;
@@ -146,30 +144,30 @@ public class Szene {
 
 		AutoController p = s.spieler = Auto("Auto", 0, -20, -16, 0);
 		p.gameObject.tag = "Player";
-		p.carsound = Mit<AudioSource>(p.gameObject);
-		p.dinomovment = Mit<Movment>(p.gameObject);
-		p.shoot = new[] { Mit<Shooting>(Obj("Waffe", p.transform, 0, 0.4f, 0.5f)) };
+		p.carsound = p.gameObject.AddComponent<AudioSource>();
+		p.dinomovment = p.gameObject.AddComponent<Movment>();
+		p.shoot = new[] { Obj("Waffe", p.transform, 0, 0.4f, 0.5f).AddComponent<Shooting>() };
 		p.healthBar = Obj("Lebensbalken", ui, -4, 4.5f, 0);
 		p.healthBar.transform.localScale = new Vector3(14, 0.3f, 1);
 		p.imagetodelet = Obj("Pfeilbild", ui, 0, -1, 0);
-		Mit<SpriteRenderer>(p.imagetodelet);
+		p.imagetodelet.AddComponent<SpriteRenderer>();
 
 		new GameObject("Fahrziele");
 		GameObject ziel = new GameObject("Ziel");
-		Mit<MeshRenderer>(Obj("Komplex", ziel.transform, 0, 0, 0));
-		Mit<MeshRenderer>(Obj("Pfeil", ziel.transform, 0, 0.2f, 0));
+		Obj("Komplex", ziel.transform, 0, 0, 0).AddComponent<MeshRenderer>();
+		Obj("Pfeil", ziel.transform, 0, 0.2f, 0).AddComponent<MeshRenderer>();
 		FrameLoop.MakePrefab(ziel);
 
-		Game game = s.game = Mit<Game>(new GameObject("Spiel"));
+		Game game = s.game = new GameObject("Spiel").AddComponent<Game>();
 		game.gui = gui;
 		game.mainCamera = kamera;
 		game.zielPrefab = ziel;
-		game.threeLiners = Mit<ThreeLiners>(new GameObject("ThreeLiners"));
+		game.threeLiners = new GameObject("ThreeLiners").AddComponent<ThreeLiners>();
 		AutoPointerMarken[] marken = { game.pointer.car, game.pointer.joy };
 		foreach (AutoPointerMarken m in marken) {
-			m.g0 = Mit<SpriteRenderer>(new GameObject("Zeiger0")).gameObject;
-			m.g1 = Mit<SpriteRenderer>(new GameObject("Zeiger1")).gameObject;
-			m.g2 = Mit<SpriteRenderer>(new GameObject("Zeiger2")).gameObject;
+			m.g0 = new GameObject("Zeiger0").AddComponent<SpriteRenderer>().gameObject;
+			m.g1 = new GameObject("Zeiger1").AddComponent<SpriteRenderer>().gameObject;
+			m.g2 = new GameObject("Zeiger2").AddComponent<SpriteRenderer>().gameObject;
 		}
 		game.autos = new[] { p };
 		return s;
@@ -193,14 +191,14 @@ public class Szene {
 		s.bomben = new[] { Bombe(-20, -8, explosion), Bombe(-30, 10, explosion) };
 
 		GameObject ampel = Obj("Ampel", null, -23, 0, 18);
-		s.ampel = Mit<AmpelController>(ampel);
+		s.ampel = ampel.AddComponent<AmpelController>();
 		s.ampel.anlaufzeit = 2;
 		s.ampel.phasendauer = new Vector2(1, 3);
 		Transform lichter = Obj("Lichter", ampel.transform, 0, 2, 0).transform;
-		Mit<MeshRenderer>(Obj("Rot", lichter, 0, 0.6f, 0)).sharedMaterial.color = new Color(0.5f, 0, 0);
-		Mit<MeshRenderer>(Obj("Gelb", lichter, 0, 0.3f, 0)).sharedMaterial.color = new Color(0.5f, 0.5f, 0);
-		Mit<MeshRenderer>(Obj("Gruen", lichter, 0, 0, 0)).sharedMaterial.color = new Color(0, 0.5f, 0);
-		Mit<Light>(Obj("Quelle", lichter, 0.3f, 0.3f, 0));
+		Obj("Rot", lichter, 0, 0.6f, 0).AddComponent<MeshRenderer>().sharedMaterial.color = new Color(0.5f, 0, 0);
+		Obj("Gelb", lichter, 0, 0.3f, 0).AddComponent<MeshRenderer>().sharedMaterial.color = new Color(0.5f, 0.5f, 0);
+		Obj("Gruen", lichter, 0, 0, 0).AddComponent<MeshRenderer>().sharedMaterial.color = new Color(0, 0.5f, 0);
+		Obj("Quelle", lichter, 0.3f, 0.3f, 0).AddComponent<Light>();
 		return s;
 	}
 
@@ -208,7 +206,7 @@ public class Szene {
 		GameObject g = Obj("Spinne", null, x, 0.5f, z);
 		g.tag = "Largespider";
 		Box(g, Vector3.one, Vector3.zero);
-		SpiderDie sd = Mit<SpiderDie>(g);
+		SpiderDie sd = g.AddComponent<SpiderDie>();
 		sd.health = health;
 		sd.player = s.spieler;
 		return sd;
@@ -217,8 +215,8 @@ public class Szene {
 	static Bomb Bombe(float x, float z, GameObject explosion) {
 		GameObject g = Obj("Bombe", null, x, 0.15f, z);
 		Box(g, new Vector3(0.6f, 0.3f, 0.6f), Vector3.zero).isTrigger = true;
-		Bomb b = Mit<Bomb>(g);
-		b.Putbomb = Mit<AudioSource>(g);
+		Bomb b = g.AddComponent<Bomb>();
+		b.Putbomb = g.AddComponent<AudioSource>();
 		b.sounds = new[] { new AudioClip("Ticken") };
 		b.exploation = explosion;
 		return b;
@@ -238,7 +236,7 @@ public class Szene {
 		GameObject[] autos = { s.spieler.gameObject, Obj("Gegner1", null, -21.5f, 0, -18), Obj("Gegner2", null, -18.5f, 0, -18), Obj("Gegner3", null, -20, 0, -20) };
 		float[] speeds = { 0, 4, 5, 5.5f };
 		s.pfade = autos.Select((a, i) => {
-			Pathscript ps = Mit<Pathscript>(a);
+			Pathscript ps = a.AddComponent<Pathscript>();
 			ps.car = a;
 			ps.way1 = way;
 			ps.movespeed = speeds[i];
@@ -248,21 +246,21 @@ public class Szene {
 		s.spieler.path = s.spieler.pathsave = s.pfade[0];
 
 		GameObject platz = new GameObject("Platzierung");
-		AudioSource sound = Mit<AudioSource>(platz);
+		AudioSource sound = platz.AddComponent<AudioSource>();
 		AudioClip[] clips = { new AudioClip("Sieg"), new AudioClip("Platz"), new AudioClip("Verloren") };
 		if (!uphill) {
-			Places pl = s.places = Mit<Places>(platz);
+			Places pl = s.places = platz.AddComponent<Places>();
 			pl.sound = sound;
 			pl.clips = clips;
 			pl.car1 = s.pfade[0]; pl.car2 = s.pfade[1]; pl.car3 = s.pfade[2]; pl.car4 = s.pfade[3];
 			return s;
 		}
 		s.bergpfade = autos.Select((a, i) => {
-			Pathuphill pu = Mit<Pathuphill>(a);
+			Pathuphill pu = a.AddComponent<Pathuphill>();
 			pu.leveling = 4 + i;
 			return pu;
 		}).ToArray();
-		Placesup pp = s.placesup = Mit<Placesup>(platz);
+		Placesup pp = s.placesup = platz.AddComponent<Placesup>();
 		pp.sound = sound;
 		pp.clips = clips;
 		pp.car1 = s.bergpfade[0]; pp.car2 = s.bergpfade[1]; pp.car3 = s.bergpfade[2]; pp.car4 = s.bergpfade[3];
