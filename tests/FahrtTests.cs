@@ -109,6 +109,8 @@ public class FahrtTests {
 		Assert.True(s.spieler.fore.speed > 2);
 		Assert.InRange(s.spieler.transform.eulerAngles.y, 270f, 355f);
 		Input.touchSupported = false;
+		Screen.width = 1280;
+		Screen.height = 720;
 	}
 
 	[Fact]
