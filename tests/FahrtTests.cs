@@ -77,6 +77,7 @@ public class FahrtTests {
 		s.Frames(60, "ScalePiv1");
 		Assert.Equal(25f, s.gui.speedometer.speedAim, 1);
 		Assert.Equal(2.5f, s.spieler.fore.speed, 2);
+		Assert.True(s.gui.speedometer.needleAim.transform.position != Vector3.zero);
 		s.Frames(1, "ScalePiv3");
 		Assert.True(s.gui.speedometer.speedAim >= 70f);
 	}
