@@ -64,7 +64,7 @@ namespace UnityEngine {
 				best = t0;
 				Vector3 n = Vector3.zero;
 				Set(ref n, axis, -Math.Sign(Get(ray.direction, axis)));
-				hitInfo = new RaycastHit { point = ray.origin + ray.direction * t0, normal = n, distance = t0, collider = c };
+				hitInfo = new RaycastHit { point = ray.origin + ray.direction * t0, normal = n, collider = c };
 			}
 			return hitInfo.collider != null;
 		}
@@ -128,8 +128,6 @@ namespace UnityEngine {
 		internal static IEnumerable<BoxCollider> Colliders() {
 			return scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<BoxCollider>()).Where(c => c.enabled);
 		}
-
-		public static void Run(int frames) { for (int i = 0; i < frames; i++) { Step(); } }
 
 		public static void Step() {
 			Time.frameCount++;
