@@ -64,13 +64,15 @@ public class Pathuphill : MonoBehaviour {
 
 	public void GoHome () {
 		GameObject waypoint = way1[j];
-		distance = Vector3.Distance(car.transform.position, waypoint.transform.position);
-		addrand = Random.Range(0f, 5f);
-		if(distance+addrand > 2){
+		for(int steps = 0; steps < 10000; steps++){
+			distance = Vector3.Distance(car.transform.position, waypoint.transform.position);
+			addrand = Random.Range(0f, 5f);
+			if(distance+addrand <= 2){
+				break;
+			}
 			car.transform.rotation = Quaternion.Slerp(car.transform.rotation, Quaternion.LookRotation(waypoint.transform.position - car.transform.position), rotationspeed * Time.deltaTime);
 			Debug.DrawLine(waypoint.transform.position, car.transform.position, Color.green);
 			car.transform.position += car.transform.forward * movespeed * Time.deltaTime;
-			GoHome();
 		}
 	}
 	

@@ -133,6 +133,16 @@ public class RennenTests {
 		u.car.transform.position = new Vector3(-30, 0, 30);
 		u.GoHome();
 		Assert.True(Vector3.Distance(u.car.transform.position, u.way1[u.j].transform.position) <= 2.1f);
+		// A car beside its waypoint with a low turn rate circles it: GoHome gives up and returns.
+		Vector3 w = p.way1[p.j].transform.position;
+		Hilfe.Stelle(p.car.transform, w.x + 8, 0, w.z, 0);
+		p.rotationspeed = 0.5f;
+		p.GoHome();
+		w = u.way1[u.j].transform.position;
+		Hilfe.Stelle(u.car.transform, w.x + 8, 0, w.z, 0);
+		u.rotationspeed = 0.5f;
+		u.GoHome();
+		Assert.True(Vector3.Distance(u.car.transform.position, u.way1[u.j].transform.position) > 2);
 
 		new GameObject("Auswahl").AddComponent<Levelsselect>().LoadScene(3);
 		Assert.Equal("3", Application.loadedLevelName);
