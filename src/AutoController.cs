@@ -374,7 +374,7 @@ public class AutoController : MonoBehaviour {
 		float    	vd = Vector3.Distance(ap.joy.s0, ap.joy.s1);
 		// Keeps the finger's distance from the base between vc and vf by pulling the base along;
 		// e.g. range 100 and scale 1 give about 47 to 219. ap.scale must not be 0.
-		float       vc = ap.range - ap.range/(ap.scale * 0.68f);
+		float       vc = ap.range/(ap.scale * 0.68f) - ap.range;
 		float       vf = ap.range + ap.range/(ap.scale * 0.84f);
 		if(vd < vc){
 			ap.joy.s0 = ap.joy.s1 + vn * vc;
