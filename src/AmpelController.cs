@@ -25,7 +25,7 @@ public class AmpelController : MonoBehaviour {
 		
 		// The light source is moved and tinted per phase instead of giving each lamp its own
 		// light.
-		lquelle		= (transform.FindChild("Lichter/Quelle").gameObject as GameObject).GetComponent<Light>() as Light;
+		lquelle		= transform.FindChild("Lichter/Quelle").gameObject.GetComponent<Light>();
     }
 	
 	void Update(){

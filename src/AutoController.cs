@@ -44,7 +44,7 @@ public class AutoController : MonoBehaviour {
 	public	 AutoZiel			ziel = new AutoZiel();
 	public	 AutoActions		actions = new AutoActions();
 	private  bool   seearows = true;
-	private	 Vector3			position0 = Vector2.zero;
+	private	 Vector3			position0 = Vector3.zero;
 	
 	private	 AutoZielDrift		drift = new AutoZielDrift();
 	
@@ -63,7 +63,7 @@ public class AutoController : MonoBehaviour {
 		banner.initialize(this);
 		
 		position0	= gob.transform.position;
-		headLight 	= (gob.transform.FindChild("Komplex/LichtQuelle").gameObject as GameObject).GetComponent<Light>();
+		headLight 	= gob.transform.FindChild("Komplex/LichtQuelle").gameObject.GetComponent<Light>();
 		
 		if(carsound != null){
 			carsound.Play ();
@@ -115,8 +115,8 @@ public class AutoController : MonoBehaviour {
 		shadows.s2.updateSprite(gob);
 	}
 	public void initShadowSprites(bool useShadow){
-		shadows.s1.initSprite((transform.FindChild("Schatten/S1").gameObject as GameObject), useShadow);
- 		shadows.s2.initSprite((transform.FindChild("Schatten/S2").gameObject as GameObject), useShadow);
+		shadows.s1.initSprite(transform.FindChild("Schatten/S1").gameObject, useShadow);
+ 		shadows.s2.initSprite(transform.FindChild("Schatten/S2").gameObject, useShadow);
 	}
 
 	/// <summary>
@@ -402,10 +402,10 @@ public class AutoController : MonoBehaviour {
 			ap.hold			   = false;	
 			// vdir points from the finger to the base; its dot with the car's screen-right axis
 			// gives the turn share in -1..1.
-			Vector2		vdir   = (Vector2)(-(ap.joy.s1 - ap.joy.s0));
+			Vector2		vdir   = -(ap.joy.s1 - ap.joy.s0);
 			
-			Vector2		v1	   = (Vector2)(ap.car.s2 - ap.car.s0);
-			float		d	   = Vector3.Dot((Vector3)v1.normalized, (Vector3)vdir.normalized);
+			Vector2		v1	   = ap.car.s2 - ap.car.s0;
+			float		d	   = Vector3.Dot(v1.normalized, vdir.normalized);
 			float		da	   = Mathf.Abs(d);
 			if(da > 0.0){
 				actions.turnAuto += d * turn.limit.y * 1.0f;
@@ -718,7 +718,7 @@ public class AutoController : MonoBehaviour {
 			ziel.strassen[0] = null;
 			ziel.strassen[2] = null;
 			for(int i=0;i<vkf.strassen.Count;i++){
-				GameObject vgo = (vkf.strassen[i] as GameObject);
+				GameObject vgo = vkf.strassen[i];
 				vd.x = Vector3.Distance(vtl, vgo.transform.position);
 				vd.y = Vector3.Distance(vtc, vgo.transform.position);
 				vd.z = Vector3.Distance(vtr, vgo.transform.position);
@@ -857,7 +857,7 @@ public class AutoShadow{
 	public void initSprite(GameObject gobject, bool use){
 		gob 	    = gobject;
 		if(gob != null){
-			render  = gob.GetComponent<SpriteRenderer>() as SpriteRenderer;
+			render  = gob.GetComponent<SpriteRenderer>();
 			render.enabled = use;
 			enabled    = use;
 		}
