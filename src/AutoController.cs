@@ -302,20 +302,17 @@ public class AutoController : MonoBehaviour {
 	}
 
 	private void feedAutoCruiseActions(){
-		bool		t     = true;
-		
 		if(ziel.strasse == null) return;
 		
 		// Positive drift means the target lies to the car's right, so turning in proportion to it
 		// steers toward the target; full throttle is applied only while the drift magnitude is
 		// below 0.6.
-		float	dchange		 = drift.now;
 		float 	dnow	     = Mathf.Abs(drift.now);
 		
 		if( dnow < 0.60f)	
-			actions.keyUp.down = actions.keyUp.down | t;
+			actions.keyUp.down = true;
 		if( dnow > 0.00f)	
-			actions.turnAuto  += (dchange) * turn.limit.y * 1.6f;
+			actions.turnAuto  += drift.now * turn.limit.y * 1.6f;
 	}
 
 	private void updatePointerPos(AutoPointer ap, AutoActions aa, Camera mainCam, Camera guiCam){
@@ -397,7 +394,6 @@ public class AutoController : MonoBehaviour {
 	}
 	
 	public void addPointerActions(AutoPointer ap, Camera mainCam, Camera guiCam){
-		bool t = true;
 		if(ap.hold){
 			ap.hold			   = false;	
 			// vdir points from the finger to the base; its dot with the car's screen-right axis
@@ -409,7 +405,7 @@ public class AutoController : MonoBehaviour {
 			float		da	   = Mathf.Abs(d);
 			if(da > 0.0){
 				actions.turnAuto += d * turn.limit.y * 1.0f;
-				turn.agile |= t;
+				turn.agile = true;
 			}
 			
 			if(Game.Controls.fingersUsed == 1){
@@ -437,7 +433,6 @@ public class AutoController : MonoBehaviour {
 	
 	
 	public void synchronizeForeSpeeds(AutoPointer ap, GuiSpeedometer sm){
-		bool  t   = true;
 		bool  tp  = ap.speedAim != float.PositiveInfinity;
 		bool  ts  = sm.speedAim != float.PositiveInfinity;
 		
@@ -448,19 +443,19 @@ public class AutoController : MonoBehaviour {
 		if(Game.Controls.fingersUsed == 1){
 			if( tp){
 				fore.speedAim = ap.speedAim;
-				fore.agile   |= t;
+				fore.agile    = true;
 				// The speedometer works in tenths, so its values are car speed times 10.
 				sm.speedAim   = fore.speedAim * 10f;
 			}
 			if(!tp &  ts){
 				fore.speedAim = sm.speedAim  / 10f;
-				fore.agile   |= t;
+				fore.agile    = true;
 			}
 		}
 		if(Game.Controls.fingersUsed == 2){
 			if(ts){
 				fore.speedAim = sm.speedAim  / 10f;
-				fore.agile   |= t;
+				fore.agile    = true;
 			}
 		}
 		sm.speedAc     = fore.speed * 10f;
@@ -515,28 +510,27 @@ public class AutoController : MonoBehaviour {
 		}
 	}
 	public void executeActions(){
-		bool	t = true;
 		bool	wheelsOnGround =  contacts.wheel.x + contacts.wheel.y > 0;
 		
 		if(wheelsOnGround){
 			
 			if(actions.keyUp.down){
 				fore.speed += accelerate(fore.speed, fore.limit.y * 1.01f, 0.04f);
-				fore.agile |= t;
+				fore.agile = true;
 			}
 			if(actions.keyDn.down){
 				fore.speed += accelerate(fore.speed, fore.limit.x * 1.01f, 0.05f);
-				fore.agile |= t;
+				fore.agile = true;
 			}
 		}
 		
 		if(actions.keyLt.down){
 			turn.speed += accelerate(turn.speed, turn.limit.x * 0.50f, 0.06f);
-			turn.agile |= t;
+			turn.agile = true;
 		}
 		if(actions.keyRt.down){
 			turn.speed += accelerate(turn.speed, turn.limit.y * 0.50f, 0.06f);
-			turn.agile |= t;
+			turn.agile = true;
 		}
 		
 		if(actions.keyA.down){

@@ -84,12 +84,10 @@ public class GuiController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Flags are only ever OR-ed in, so several hands in one frame combine; clearing them is left
+	/// Flags are only ever set here, so several hands in one frame combine; clearing them is left
 	/// to the caller.
 	/// </summary>
 	public void addInputsOfOneHand (AutoActions actions, bool down, bool hold, Vector3 spos) {
-		bool ok = true;
-		GuiSpeedometer spmtr = speedometer;
 		if (down || hold) {
 			RaycastHit hit;
 			Ray ray = guiCamera.ScreenPointToRay(spos);
@@ -118,41 +116,41 @@ public class GuiController : MonoBehaviour {
 				// Each scale segment maps the pointer to a speed: segment 1 starts at 0, segment 2
 				// covers the curved range from 50, segment 3 starts at 70.
 				if (SCL1) {
-					spmtr.setSpeedAim(spos, spmtr.pivots[0], spmtr.pivots[1], 0, 0, 0);
+					speedometer.setSpeedAim(spos, speedometer.pivots[0], speedometer.pivots[1], 0, 0, 0);
 				}
 				if (SCL2) {
-					spmtr.setSpeedAim(spos, spmtr.pivots[2], spmtr.pivots[3], 50, 90, 10);
+					speedometer.setSpeedAim(spos, speedometer.pivots[2], speedometer.pivots[3], 50, 90, 10);
 				}
 				if (SCL3) {
-					spmtr.setSpeedAim(spos, spmtr.pivots[4], spmtr.pivots[5], 70, 0, 0);
+					speedometer.setSpeedAim(spos, speedometer.pivots[4], speedometer.pivots[5], 70, 0, 0);
 				}
 			}
 
 			if (raycasted && (down)) {
-				if (X) { actions.keyEsc.down |= ok; }
-				if (A) { actions.keyA.down |= ok; }
-				if (N) { actions.keyN.down |= ok; }
-				if (L) { actions.keyL.down |= ok; }
-				if (R) { actions.keyR.down |= ok; }
-				if (C) { actions.keyC.down |= ok; }
-				if (NAV) { actions.nav.down |= ok; actions.nav.spos = spos; }
+				if (X) { actions.keyEsc.down = true; }
+				if (A) { actions.keyA.down = true; }
+				if (N) { actions.keyN.down = true; }
+				if (L) { actions.keyL.down = true; }
+				if (R) { actions.keyR.down = true; }
+				if (C) { actions.keyC.down = true; }
+				if (NAV) { actions.nav.down = true; actions.nav.spos = spos; }
 			}
 			
 			if (raycasted && (hold)) {
-				if (A) { actions.keyA.hold |= ok; }
-				if (N) { actions.keyN.hold |= ok; }
+				if (A) { actions.keyA.hold = true; }
+				if (N) { actions.keyN.hold = true; }
 				// L sets its down flag on hold as well, so it behaves as held rather than firing
 				// once.
-				if (L) { actions.keyL.down |= ok; }
-				if (R) { actions.keyR.hold |= ok; }
-				if (C) { actions.keyC.hold |= ok; }
+				if (L) { actions.keyL.down = true; }
+				if (R) { actions.keyR.hold = true; }
+				if (C) { actions.keyC.hold = true; }
 				// Arrow keys only ever get a down flag, set both on the first touch frame and
 				// while held.
-				if (UP) { actions.keyUp.down |= ok; }
-				if (DN) { actions.keyDn.down |= ok; }
-				if (LT) { actions.keyLt.down |= ok; }
-				if (RT) { actions.keyRt.down |= ok; }
-				if (NAV) { actions.nav.hold |= ok; actions.nav.spos = spos; }
+				if (UP) { actions.keyUp.down = true; }
+				if (DN) { actions.keyDn.down = true; }
+				if (LT) { actions.keyLt.down = true; }
+				if (RT) { actions.keyRt.down = true; }
+				if (NAV) { actions.nav.hold = true; actions.nav.spos = spos; }
 			}
 		}
 	}
