@@ -44,12 +44,12 @@ public class GuiController : MonoBehaviour {
 	
 	void updateIcons (AutoActions aa, AutoController ac) {
 		// Released arrows are drawn at 40% alpha, pressed ones fully opaque.
-		Color alpha50 = new Color(1,1,1,0.4f);
+		Color alpha40 = new Color(1,1,1,0.4f);
 		Color alpha100 = new Color(1,1,1,1);
-		arrowLt.color = aa.keyLt.down ? alpha100: alpha50;
-		arrowRt.color = aa.keyRt.down ? alpha100: alpha50;
-		arrowUp.color = aa.keyUp.down ? alpha100: alpha50;
-		arrowDn.color = aa.keyDn.down ? alpha100: alpha50;
+		arrowLt.color = aa.keyLt.down ? alpha100: alpha40;
+		arrowRt.color = aa.keyRt.down ? alpha100: alpha40;
+		arrowUp.color = aa.keyUp.down ? alpha100: alpha40;
+		arrowDn.color = aa.keyDn.down ? alpha100: alpha40;
 		// The A filler also lights while auto cruise is on, so it shows cruise state even with no
 		// finger on the icon.
 		fillerA.enabled = aa.keyA.hold | ac.autoCruise;

@@ -90,11 +90,11 @@ public class Places : MonoBehaviour {
 			}
 		}
 		else if(car2.raceOver && car3.raceOver && car4.raceOver && !car1.raceOver){
-			StartCoroutine(Example2());
+			StartCoroutine(LoseRace());
 		}
 		else if(car1.raceOver || car2.raceOver || car3.raceOver || car4.raceOver){
 			if(car1.raceOver){
-				 StartCoroutine(Example());
+				 StartCoroutine(FinishRace());
 			}
 		}
 	}
@@ -103,7 +103,7 @@ public class Places : MonoBehaviour {
 	/// Stars go to the first three places, then the level is marked complete and level selection
 	/// loads after two seconds. The finish flag makes repeated starts from Update do nothing.
 	/// </summary>
-	IEnumerator Example() {
+	IEnumerator FinishRace() {
 		if(!this.finish){
 			this.finish = true;
 			if(this.place == 1){
@@ -139,7 +139,7 @@ public class Places : MonoBehaviour {
 		}
 	}
 	
-	IEnumerator Example2() {
+	IEnumerator LoseRace() {
 		if(!this.finish){
 			this.finish = true;
 			this.sound.clip = clips[2];

@@ -95,7 +95,7 @@ public class Placesup : MonoBehaviour {
             // The player loses only when all three other cars have finished and car1 has not.
             if (car2.raceOver && car3.raceOver && car4.raceOver && !car1.raceOver)
             {
-                StartCoroutine(Example2());
+                StartCoroutine(LoseRace());
             }
             else if (car1.raceOver || car2.raceOver || car3.raceOver || car4.raceOver)
             {
@@ -103,11 +103,11 @@ public class Placesup : MonoBehaviour {
 
                 // This runs every frame while car1 is over; only the first run does anything.
                 if (car1.raceOver)
-                    StartCoroutine(Example());
+                    StartCoroutine(FinishRace());
             }
         }
     }
-    IEnumerator Example()
+    IEnumerator FinishRace()
     {
         if (!finish)
         {
@@ -151,7 +151,7 @@ public class Placesup : MonoBehaviour {
              
         }
     }
-    IEnumerator Example2()
+    IEnumerator LoseRace()
     {
         if (!finish)
         {
