@@ -21,7 +21,7 @@ public class Placesup : MonoBehaviour {
     void Start () {
         finish = false;
             time2 = 0;
-        // The player's car starts off automated too; only car2 to car4 are switched on at "GO!".
+        // The player's car is switched off as well; only car2 to car4 are switched on at "GO!".
         car1.automate = false;
         car2.automate = false;
         car3.automate = false;
